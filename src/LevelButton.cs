@@ -64,7 +64,7 @@ public class LevelButton : MonoBehaviour {
         _unlockRequirementsObject.SetActive(_state == State.LOCKED);
 		// The marker is only hidden here and never shown again, so this relies on the prefab
 		// starting active.
-		if (_level.GetTutorial() == LevelTutorialOptions.none) {
+		if (_level.GetTutorial() == TutorialsEnum.none) {
 			_tutorialMarkerObject.SetActive(false);
 		}
 		

@@ -67,9 +67,7 @@ public class Main : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        // GetKey is true on every frame the key is held, so OnBackButton can run on several frames
-        // in a row.
-        if (Input.GetKey(KeyCode.Escape)) OnBackButton();
+        if (Input.GetKeyDown(KeyCode.Escape)) OnBackButton();
     }
 
     private void OnDestroy()

@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The engine's state is global: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Boots the game as the example does and builds in code the few scene objects and prefabs a test
+/// needs (the engine's scenes and prefabs are assets that are not written).
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected GameData Data;
+    protected Main Main;
+    protected AudioSource Music;
+
+    protected GameTest() => Host.Reset();
+
+    public void Dispose() => Host.Reset();
+
+    protected static string ActiveScene => SceneManager.GetActiveScene().name;
+
+    /// <summary>GameData, then Scripts with Main and its MusicPlayer; Main loads sceneMain.</summary>
+    protected void Boot()
+    {
+        Data = new GameObject("GameData").AddComponent<GameData>();
+        GameObject lScripts = new GameObject("Scripts");
+        GameObject lMusicPlayer = Make("MusicPlayer", lScripts.transform);
+        Music = lMusicPlayer.AddComponent<AudioSource>();
+        Music.clip = Clip(120f);
+        Music.loop = true;
+        Main = lScripts.AddComponent<Main>();
+        Frames(2);
+    }
+
+    protected static void Frames(int aCount, float aDeltaTime = 1f / 60f)
+    {
+        for (int i = 0; i < aCount; i++) Host.RunFrame(aDeltaTime);
+    }
+
+    protected static void Seconds(float aSeconds, float aDeltaTime = 0.05f) => Frames((int)Math.Ceiling(aSeconds / aDeltaTime - 1e-3), aDeltaTime);
+
+    protected static AudioClip Clip(float aSeconds) => AudioClip.Create("clip", (int)(aSeconds * 1000), 1, 1000, false);
+
+    protected static GameObject Make(string aName, Transform aParent = null, params Type[] aComponents)
+    {
+        GameObject lObject = new GameObject(aName, aComponents);
+        lObject.transform.SetParent(aParent, false);
+        return lObject;
+    }
+
+    protected static T Make<T>(string aName, Transform aParent = null) where T : Component => Make(aName, aParent, typeof(T)).GetComponent<T>();
+
+    /// <summary>Sets a field, private or serialized, as the engine fills it from a scene.</summary>
+    protected static void Set(object aTarget, string aField, object aValue) => Field(aTarget.GetType(), aField).SetValue(aTarget is Type ? null : aTarget, aValue);
+
+    protected static object Get(object aTarget, string aField) => Field(aTarget.GetType(), aField).GetValue(aTarget);
+
+    static FieldInfo Field(Type aType, string aField)
+    {
+        for (Type lType = aType; lType != null; lType = lType.BaseType)
+            if (lType.GetField(aField, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo lField) return lField;
+        throw new ArgumentException(aType.Name + " has no field " + aField);
+    }
+
+    protected Level LevelOf(WorldsEnum aWorld, int aNumber) => Data.GameLevels.First(lLevel => lLevel.GetWorld() == aWorld && lLevel.GetNumber() == aNumber);
+
+    protected static Camera MainCamera()
+    {
+        Camera lCamera = Make<Camera>("Main Camera");
+        lCamera.gameObject.tag = "MainCamera";
+        return lCamera;
+    }
+
+    protected static GameObject Canvas(float aWidth = 2048f, float aHeight = 1536f)
+    {
+        GameObject lCanvas = Make("Canvas", null, typeof(Canvas), typeof(CanvasScaler));
+        lCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(aWidth, aHeight);
+        return lCanvas;
+    }
+
+    protected static Image Fade() => Make("SceneFadeInOut", null, typeof(Image), typeof(SceneFadeInOut)).GetComponent<Image>();
+
+    /// <summary>A prefab for each racer, named after it: runners, the champion a flyer, the crash dummy a swimmer.</summary>
+    protected static void RegisterRacers()
+    {
+        foreach (RacersEnum lName in Enum.GetValues(typeof(RacersEnum)))
+            Host.RegisterPrefab(lName.ToString(), () =>
+            {
+                Type lBody = lName == RacersEnum.champion ? typeof(Flyer) : lName == RacersEnum.crashdummy ? typeof(Swimmer) : typeof(Runner);
+                GameObject lRacer = new GameObject(lName.ToString(), typeof(Racer), typeof(SpriteRenderer), typeof(BoxCollider2D), lBody, typeof(PodiumFloating));
+                lRacer.tag = lBody == typeof(Flyer) ? "tagFlyer" : lBody == typeof(Swimmer) ? "tagSwimmer" : "tagRunner";
+                return lRacer;
+            });
+    }
+}
