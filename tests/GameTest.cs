@@ -98,4 +98,70 @@ public abstract class GameTest : IDisposable
                 return lRacer;
             });
     }
+
+    /// <summary>sceneCountdown (LoadingDots), sceneGame (camera, fade, World, HazardPanel) and the prefabs they load.</summary>
+    protected static void RegisterRaceScenes()
+    {
+        RegisterRacers();
+        Host.RegisterPrefab("HazardButton", () =>
+        {
+            GameObject lButton = new GameObject("HazardButton", typeof(Image), typeof(AudioSource), typeof(HazardButton));
+            Make<Image>("Center", lButton.transform);
+            Make<Text>("Counter", lButton.transform);
+            Make<Text>("Label", lButton.transform);
+            return lButton;
+        });
+        Host.RegisterScene("sceneCountdown", () => Make<LoadingDots>("LoadingDots"));
+        Host.RegisterScene("sceneGame", () =>
+        {
+            MainCamera();
+            Fade();
+            Canvas();
+            Make("World", null, typeof(AudioSource), typeof(World));
+            Make("HazardPanel", null, typeof(RectTransform), typeof(AudioSource), typeof(HazardPanel));
+        });
+    }
+
+    protected static readonly string[] PodiumMarkers = { "racerMarker_Gold", "racerMarker_Silver", "racerMarker_Bronze", "racerMarker_NoStarGoodGuys",
+        "bonusPodiumMarker_Single", "bonusPodiumMarker_Double1", "bonusPodiumMarker_Double2", "bonusRacerMarker_Single", "bonusRacerMarker_Double1", "bonusRacerMarker_Double2" };
+    protected static readonly string[] MiniStars = { "MiniStarGold1", "MiniStarGold2", "MiniStarGold3", "MiniStarSilver1", "MiniStarSilver2", "MiniStarBronze", "MiniStarLast", "MiniStarCrash" };
+
+    /// <summary>
+    /// scenePodium: camera, fade, World (WorldPodium with its jingles), Podium with its markers, tags
+    /// and mini stars, an eight-slot StarCounter, ButtonsPanel with NextButton, NewWorldPopup,
+    /// HighScoreStamp and a wired PodiumLocalizer; the prefabs the podium loads.
+    /// </summary>
+    protected static void RegisterPodiumScene()
+    {
+        RegisterRacers();
+        foreach (string lName in new[] { "MiniStar", "PositionTag", "LastRacerPodium", "CrashPodium" })
+            Host.RegisterPrefab(lName, () => new GameObject(lName, typeof(SpriteRenderer)));
+        Host.RegisterScene("scenePodium", () =>
+        {
+            MainCamera();
+            Fade();
+            Canvas();
+            WorldPodium lWorld = Make("World", null, typeof(AudioSource), typeof(WorldPodium)).GetComponent<WorldPodium>();
+            Set(lWorld, "scoreJingle", AudioClip.Create("score", 1000, 1, 1000, false));
+            Set(lWorld, "bestScoreJingle", AudioClip.Create("best", 2000, 1, 1000, false));
+            Make("Podium", null, typeof(AudioSource), typeof(Podium));
+            foreach (string lName in PodiumMarkers.Concat(MiniStars).Concat(new[] { "LastRacerTag", "CrashedRacerTag" })) Make<SpriteRenderer>(lName);
+            StarCounter lCounter = Make<StarCounter>("StarCounter");
+            for (int i = 0; i < 8; i++) Make<SpriteRenderer>("Slot" + i, lCounter.transform);
+            GameObject lPanel = Make("ButtonsPanel", null, typeof(RectTransform));
+            Make("NextButton", lPanel.transform);
+            GameObject lPopup = Make("NewWorldPopup");
+            GameObject lStamp = Make("HighScoreStamp", null, typeof(Image), typeof(AudioSource));
+
+            PodiumLocalizer lLocalizer = Make<PodiumLocalizer>("PodiumLocalizer");
+            lLocalizer.NewHighscoreStamp = lStamp;
+            lLocalizer.LastRacerTag = GameObject.Find("LastRacerTag");
+            lLocalizer.CrashingTag = GameObject.Find("CrashedRacerTag");
+            foreach (string lText in new[] { "LastRacerPopupTitle1", "LastRacerPopupTitle2", "LastRacerPopupDescription", "LastRacerPopupOkButtonLabel",
+                "CrashingPopupTitle1", "CrashingPopupTitle2", "CrashingPopupDescription", "CrashingPopupOkButtonLabel" })
+                Set(lLocalizer, lText, Make<Text>(lText));
+            foreach (string lText in new[] { "NewEpisodePopupTitle", "NewEpisodePopupDescription", "NewEpisodePopupOkButtonLabel" })
+                Set(lLocalizer, lText, Make<Text>(lText, lPopup.transform));
+        });
+    }
 }
