@@ -49,20 +49,24 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Make(string aName, Transform aParent = null, params Type[] aComponents)
     {
-        GameObject lObject = new GameObject(aName, aComponents);
+        // parented first, so that under an inactive parent the components do not wake yet
+        GameObject lObject = new GameObject(aName);
         lObject.transform.SetParent(aParent, false);
+        foreach (Type lType in aComponents) lObject.AddComponent(lType);
         return lObject;
     }
 
     protected static T Make<T>(string aName, Transform aParent = null) where T : Component => Make(aName, aParent, typeof(T)).GetComponent<T>();
 
     /// <summary>Sets a field, private or serialized, as the engine fills it from a scene.</summary>
-    protected static void Set(object aTarget, string aField, object aValue) => Field(aTarget.GetType(), aField).SetValue(aTarget is Type ? null : aTarget, aValue);
+    /// <summary>aTarget is the object, or the type for a static field.</summary>
+    protected static void Set(object aTarget, string aField, object aValue) => Field(aTarget, aField).SetValue(aTarget is Type ? null : aTarget, aValue);
 
-    protected static object Get(object aTarget, string aField) => Field(aTarget.GetType(), aField).GetValue(aTarget);
+    protected static object Get(object aTarget, string aField) => Field(aTarget, aField).GetValue(aTarget is Type ? null : aTarget);
 
-    static FieldInfo Field(Type aType, string aField)
+    static FieldInfo Field(object aTarget, string aField)
     {
+        Type aType = aTarget as Type ?? aTarget.GetType();
         for (Type lType = aType; lType != null; lType = lType.BaseType)
             if (lType.GetField(aField, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo lField) return lField;
         throw new ArgumentException(aType.Name + " has no field " + aField);
@@ -163,5 +167,40 @@ public abstract class GameTest : IDisposable
             foreach (string lText in new[] { "NewEpisodePopupTitle", "NewEpisodePopupDescription", "NewEpisodePopupOkButtonLabel" })
                 Set(lLocalizer, lText, Make<Text>(lText, lPopup.transform));
         });
+    }
+
+    /// <summary>
+    /// A hidden RacePopup wired as in the level grid scene: stamina meter (five points), play and
+    /// movie buttons, texts, go/cancel/power-up buttons, the power-up lottery (the five hazard
+    /// sprites), a loading mark, a hidden ErrorPopUp and the CTCanvas prefab as its ad widget.
+    /// </summary>
+    protected static RacePopup MakeRacePopup()
+    {
+        Host.RegisterPrefab("CTCanvas", () => new GameObject("CTCanvas", typeof(CTCanvas)));
+        GameObject lRoot = Make("RacePopup");
+        lRoot.SetActive(false);
+        RacePopup lPopup = lRoot.AddComponent<RacePopup>();
+        StaminaManager lMeter = Make<StaminaManager>("StaminaMeter", lRoot.transform);
+        for (int i = 0; i < GameData.K_MAX_STAMINA; i++) Make("Point" + i, lMeter.transform);
+        Set(lPopup, "staminaMeter", lMeter);
+        Set(lPopup, "movieButton", Make("MovieButton", lRoot.transform));
+        Set(lPopup, "playButton", Make<Image>("PlayButton", lRoot.transform));
+        Set(lPopup, "loading", Make("Loading", lRoot.transform));
+        foreach (string lText in new[] { "popupDescription", "popupTitle", "powerUpDescription" }) Set(lPopup, lText, Make<Text>(lText, lRoot.transform));
+        foreach (string lButton in new[] { "goButton", "cancelButton", "powerUpButton" }) Set(lPopup, lButton, Make<Button>(lButton, lRoot.transform));
+
+        PowerUpLottery lLottery = Make("PowerUpLottery", lRoot.transform, typeof(Image), typeof(PowerUpLottery)).GetComponent<PowerUpLottery>();
+        Set(lLottery, "powerUps", new[] { "boost", "slow", "knockout", "swap", "ghost" }.Select(lHazard => Resources.Load<Sprite>("button_hazard/button_hazard_center_" + lHazard)).ToArray());
+        Set(lLottery, "goButton", Get(lPopup, "goButton"));
+        Set(lLottery, "cancelButton", Get(lPopup, "cancelButton"));
+        Set(lPopup, "powerUpLottery", lLottery);
+
+        GameObject lError = Make("ErrorPopUp");
+        lError.SetActive(false);
+        ErrorPopUp lErrorPopUp = lError.AddComponent<ErrorPopUp>();
+        Set(lErrorPopUp, "messageText", Make<Text>("Message", lError.transform));
+        Set(lPopup, "errorPopUp", lErrorPopUp);
+        Set(lPopup, "adWidgetPrefab", Resources.Load<CTCanvas>("CTCanvas"));
+        return lPopup;
     }
 }
