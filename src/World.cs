@@ -146,13 +146,14 @@ public class World : MonoBehaviour
         if (_draggedHazard != null) _draggedHazard.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
     }
 
-    // dropped on a free node of the track, the hazard stays there and is spent
+    // dropped on a free node of the track, the hazard stays there and is spent; node 0 is the start
+    // line, which every racer has already passed
     public void OnHazardEndDrag()
     {
         if (_draggedHazard == null) return;
 
         int lNode = GetNodeUnderPointer();
-        if (lNode >= 0 && _trackNodes[lNode] == TrackNodesEnum.none && !_hazardPanel.IsPointerOverHazardButton())
+        if (lNode > 0 && _trackNodes[lNode] == TrackNodesEnum.none && !_hazardPanel.IsPointerOverHazardButton())
         {
             _trackNodes[lNode] = _hazardPanel.GetSelectedHazardType();
             _hazardObjects[lNode] = _draggedHazard;
