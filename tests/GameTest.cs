@@ -90,7 +90,10 @@ public abstract class GameTest : IDisposable
 
     protected static Image Fade() => Make("SceneFadeInOut", null, typeof(Image), typeof(SceneFadeInOut)).GetComponent<Image>();
 
-    /// <summary>A prefab for each racer, named after it: runners, the champion a flyer, the crash dummy a swimmer.</summary>
+    /// <summary>
+    /// A prefab for each racer, named after it: runners, the champion a flyer, the crash dummy a
+    /// swimmer; PodiumFloating off until the podium turns it on.
+    /// </summary>
     protected static void RegisterRacers()
     {
         foreach (RacersEnum lName in Enum.GetValues(typeof(RacersEnum)))
@@ -99,6 +102,7 @@ public abstract class GameTest : IDisposable
                 Type lBody = lName == RacersEnum.champion ? typeof(Flyer) : lName == RacersEnum.crashdummy ? typeof(Swimmer) : typeof(Runner);
                 GameObject lRacer = new GameObject(lName.ToString(), typeof(Racer), typeof(SpriteRenderer), typeof(BoxCollider2D), lBody, typeof(PodiumFloating));
                 lRacer.tag = lBody == typeof(Flyer) ? "tagFlyer" : lBody == typeof(Swimmer) ? "tagSwimmer" : "tagRunner";
+                lRacer.GetComponent<PodiumFloating>().enabled = false;
                 return lRacer;
             });
     }
@@ -131,7 +135,7 @@ public abstract class GameTest : IDisposable
     protected static readonly string[] MiniStars = { "MiniStarGold1", "MiniStarGold2", "MiniStarGold3", "MiniStarSilver1", "MiniStarSilver2", "MiniStarBronze", "MiniStarLast", "MiniStarCrash" };
 
     /// <summary>
-    /// scenePodium: camera, fade, World (WorldPodium with its jingles), Podium with its markers, tags
+    /// scenePodium: camera, fade, World (WorldPodium with its jingles), Podium with its markers (set apart), tags
     /// and mini stars, an eight-slot StarCounter, ButtonsPanel with NextButton, NewWorldPopup,
     /// HighScoreStamp and a wired PodiumLocalizer; the prefabs the podium loads.
     /// </summary>
@@ -150,6 +154,7 @@ public abstract class GameTest : IDisposable
             Set(lWorld, "bestScoreJingle", AudioClip.Create("best", 2000, 1, 1000, false));
             Make("Podium", null, typeof(AudioSource), typeof(Podium));
             foreach (string lName in PodiumMarkers.Concat(MiniStars).Concat(new[] { "LastRacerTag", "CrashedRacerTag" })) Make<SpriteRenderer>(lName);
+            for (int i = 0; i < PodiumMarkers.Length; i++) GameObject.Find(PodiumMarkers[i]).transform.position = new Vector3(100 * i, 10 * i);
             StarCounter lCounter = Make<StarCounter>("StarCounter");
             for (int i = 0; i < 8; i++) Make<SpriteRenderer>("Slot" + i, lCounter.transform);
             GameObject lPanel = Make("ButtonsPanel", null, typeof(RectTransform));

@@ -47,7 +47,12 @@ namespace UnityEngine
             aMap[aSource] = lClone;
             aMap[aSource.transform] = lClone.transform;
             foreach (Component lComponent in aSource._components)
-                if (!(lComponent is Transform)) aMap[lComponent] = lClone.AddComponentSilently(lComponent.GetType());
+                if (!(lComponent is Transform))
+                {
+                    aMap[lComponent] = lClone.AddComponentSilently(lComponent.GetType());
+                    // like Unity, a component disabled on the prefab stays disabled on the clone
+                    if (lComponent is Behaviour lBehaviour) ((Behaviour)aMap[lComponent])._enabled = lBehaviour._enabled;
+                }
             foreach (Transform lChild in aSource.transform) CloneTree(lChild.gameObject, lClone.transform, aMap);
             return lClone;
         }
@@ -250,7 +255,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool _enabled = true;
+        internal bool _enabled = true;
         public bool enabled
         {
             get => _enabled;
