@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum LeanTweenType { notUsed, linear, easeOutQuad, easeInOutSine, easeOutElastic }
+public enum LeanTweenType { linear, easeInOutSine, easeOutElastic }
 
 public class LTDescr
 {
@@ -31,7 +31,6 @@ public class LTDescr
     {
         switch (_ease)
         {
-            case LeanTweenType.easeOutQuad: return 1f - (1f - t) * (1f - t);
             case LeanTweenType.easeInOutSine: return -((float)Math.Cos(Math.PI * t) - 1f) / 2f;
             case LeanTweenType.easeOutElastic: return t <= 0f || t >= 1f ? t : (float)(Math.Pow(2, -10 * t) * Math.Sin((10 * t - 0.75) * 2 * Math.PI / 3) + 1);
             default: return t;

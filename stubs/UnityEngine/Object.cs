@@ -176,14 +176,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>() where T : Component
-        {
-            if (GetComponent<T>() is T lFound) return lFound;
-            foreach (Transform lChild in transform)
-                if (lChild.gameObject.GetComponentInChildren<T>() is T lChildFound) return lChildFound;
-            return null;
-        }
-
         public void SendMessage(string aMethodName, object aValue = null)
         {
             bool lReceived = false;
@@ -261,7 +253,6 @@ namespace UnityEngine
             get => _enabled;
             set { if (_enabled == value) return; _enabled = value; Host.Sync(gameObject); }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
