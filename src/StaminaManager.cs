@@ -5,6 +5,12 @@ using UnityEngine;
 /// </summary>
 public class StaminaManager : MonoBehaviour
 {
+    // shows the player's stamina as soon as the meter is shown
+    private void OnEnable()
+    {
+        UpdateValue();
+    }
+
     public void ForceValue(int aValue)
     {
         for (int i = 0; i < transform.childCount; i++)

@@ -103,6 +103,7 @@ public abstract class GameTest : IDisposable
                 GameObject lRacer = new GameObject(lName.ToString(), typeof(Racer), typeof(SpriteRenderer), typeof(BoxCollider2D), lBody, typeof(PodiumFloating));
                 lRacer.tag = lBody == typeof(Flyer) ? "tagFlyer" : lBody == typeof(Swimmer) ? "tagSwimmer" : "tagRunner";
                 lRacer.GetComponent<PodiumFloating>().enabled = false;
+                lRacer.GetComponent<BoxCollider2D>().size = new Vector2(40f, 30f);
                 return lRacer;
             });
     }
@@ -114,6 +115,7 @@ public abstract class GameTest : IDisposable
         Host.RegisterPrefab("HazardButton", () =>
         {
             GameObject lButton = new GameObject("HazardButton", typeof(Image), typeof(AudioSource), typeof(HazardButton));
+            lButton.GetComponent<AudioSource>().clip = Clip(1f);
             Make<Image>("Center", lButton.transform);
             Make<Text>("Counter", lButton.transform);
             Make<Text>("Label", lButton.transform);

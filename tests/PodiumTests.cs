@@ -65,15 +65,15 @@ public class PodiumTests : GameTest
     {
         Open();
         Assert.Equal("346", Show(forest, 2, crashed, ghost, ritsuki, crashdummy, fumiki, champion));
-        At("ghost(Clone)", 0, 12); At("ritsuki(Clone)", 100, 8); At("crashdummy(Clone)", 200, 20.5f); At("fumiki(Clone)", 300, 28); At("shadow_silver", 100, 10);
-        At("champion(Clone)", 800, 80.5f); At("LastRacerPodium(Clone)", 500, 50); At("LastRacerTag", 503, 310);
+        At("ghost(Clone)", 0, 12); At("ritsuki(Clone)", 100, 8); At("crashdummy(Clone)", 200, 35); At("fumiki(Clone)", 300, 28); At("shadow_silver", 100, 10);
+        At("champion(Clone)", 800, 95); At("LastRacerPodium(Clone)", 500, 50); At("LastRacerTag", 503, 310);
         At("CrashPodium(Clone)", 600, 60); At("CrashedRacerTag", 603, 320);
         SpriteRenderer lDummy = ((GameObject)Get(Find<Podium>("Podium"), "_crashedRacer")).GetComponent<SpriteRenderer>();
 
         string[] lBobbing = { "ghost(Clone)", "ritsuki(Clone)", "fumiki(Clone)", "champion(Clone)" };
         float[] lYs = lBobbing.Select(Y).ToArray();
         Frames(5, .05f);
-        Assert.Equal((900f, 90.5f, .4f, "podium_crashdummy_crashed"), (lDummy.transform.position.x, lDummy.transform.position.y, lDummy.color.a, lDummy.sprite.name));
+        Assert.Equal((900f, 105f, .4f, "podium_crashdummy_crashed"), (lDummy.transform.position.x, lDummy.transform.position.y, lDummy.color.a, lDummy.sprite.name));
         Assert.All(lBobbing.Zip(lYs), lPair => Assert.NotEqual(lPair.Second, Y(lPair.First)));
         List<string> lTags = new List<string>();
         for (GameObject lTag; (lTag = GameObject.Find("PositionTag(Clone)")) != null; lTag.SetActive(false)) lTags.Add(lTag.GetComponent<SpriteRenderer>().sprite.name + "@" + lTag.transform.position.x);

@@ -11,9 +11,10 @@ public class RacePopupTests : GameTest
 {
     LocalizationScriptableObject L => Data.CurrentLocalization;
 
-    RacePopup Popup(int aRacesSinceLastAd, WorldsEnum aWorld = stadium, int aNumber = 2)
+    RacePopup Popup(int aRacesSinceLastAd, WorldsEnum aWorld = stadium, int aNumber = 2, int aStamina = GameData.K_MAX_STAMINA)
     {
         Boot();
+        while (Data.GetStamina() > aStamina) Data.UseStamina();
         Set(typeof(RacePopup), "racesSinceLastAd", aRacesSinceLastAd);
         RacePopup lPopup = MakeRacePopup();
         lPopup.Show("OnLevelSelected", LevelOf(aWorld, aNumber));
@@ -39,17 +40,18 @@ public class RacePopupTests : GameTest
     [Fact]
     public void AFreeTapSpendsOneStaminaHidesThePopupAndMainLoadsTheLevel()
     {
-        RacePopup lPopup = Popup(0);
+        RacePopup lPopup = Popup(0, aStamina: 4);
+        Assert.Equal(4, Points(lPopup));
         Assert.Equal(new[] { L.RacePopupTitle, L.RacePopupLotteryDescription, string.Format(L.RacePopupDescription, 5) },
             new[] { "popupTitle", "powerUpDescription", "popupDescription" }.Select(n => F<Text>(lPopup, n).text));
         Assert.Equal(("play", L.PlayButtonWord), (Shown(lPopup), F<Image>(lPopup, "playButton").sprite));
         Seconds(0.6f);
-        Assert.Equal(4, Points(lPopup));
+        Assert.Equal(3, Points(lPopup));
         Seconds(0.5f);
-        Assert.Equal(5, Points(lPopup));
+        Assert.Equal(4, Points(lPopup));
 
         lPopup.OnButtonTap();
-        Assert.Equal((4, false, false), (Data.GetStamina(), lPopup.gameObject.activeSelf, Music.isPlaying));
+        Assert.Equal((3, false, false), (Data.GetStamina(), lPopup.gameObject.activeSelf, Music.isPlaying));
         Frames(1);
         Assert.Equal("sceneCountdown", ActiveScene);
     }

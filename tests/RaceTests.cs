@@ -85,7 +85,6 @@ public class RaceTests : GameTest
         Seconds(1.6f);
         HazardButton lBoost = Button(H.boost);
         AudioSource lSound = lBoost.GetComponent<AudioSource>();
-        lSound.clip = Clip(1f);
         lBoost.OnPointerDown();
         Assert.True(lSound.isPlaying);
         Assert.Equal(H.boost, Panel.GetSelectedHazardType());

@@ -32,6 +32,7 @@ namespace UnityEngine
             foreach (var lPair in lMap)
                 if (lPair.Key is Component lFrom && !(lFrom is Transform)) lCopies.Add((lFrom, (Component)lPair.Value));
             foreach (var (lFrom, lTo) in lCopies) CopySerializedFields(lFrom, lTo, lMap);
+            foreach (var (lFrom, lTo) in lCopies) CopyEngineSettings(lFrom, lTo);
             Host.Sync(lClone);
             return aOriginal is Component ? (T)lMap[aOriginal] : (T)(Object)lClone;
         }
@@ -65,6 +66,15 @@ namespace UnityEngine
                 foreach (FieldInfo lField in lType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((lField.IsPublic || lField.IsDefined(typeof(SerializeField))) && !lField.IsInitOnly && !lField.IsDefined(typeof(NonSerializedAttribute)))
                         lField.SetValue(aTo, CopyValue(lField.GetValue(aFrom), aMap));
+        }
+
+        // Like Unity, the engine's own components keep their settings: a clip, a sprite, a collider's size.
+        static void CopyEngineSettings(Component aFrom, Component aTo)
+        {
+            if (aFrom is MonoBehaviour) return;
+            for (Type lType = aFrom.GetType(); lType != typeof(Behaviour) && lType != typeof(Component); lType = lType.BaseType)
+                foreach (PropertyInfo lProperty in lType.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (lProperty.CanRead && lProperty.CanWrite) lProperty.SetValue(aTo, lProperty.GetValue(aFrom));
         }
 
         static object CopyValue(object aValue, Dictionary<Object, Object> aMap)
