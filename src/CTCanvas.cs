@@ -57,12 +57,12 @@ public class CTCanvas : MonoBehaviour {
 			StopCoroutine(waitLoadingRoutine);
 		}
 		waitLoadingRoutine = StartCoroutine(WaitLoading(slot_id));
+		CTServiceSDK.CTService.preloadInterstitialWithSlotId(slot_id);
 	}
 
 	private IEnumerator WaitLoading(string slot_id){
 		// Resumes only after a load-success callback sets isReady; Show resets it to false first,
-		// so a load that finished before Show is not counted and the wait lasts until the next
-		// success.
+		// so a load that finished before Show is not counted, and then requests a new load.
 		yield return waitWhileReady;
 		CTServiceSDK.CTService.showInterstitial();
 		waitLoadingRoutine = null;

@@ -151,7 +151,7 @@ public class RacePopupTests : GameTest
     }
 
     [Fact]
-    public void TheAdWidgetShowsOnlyAfterALoadAndReportsEachRequestOnce()
+    public void TheAdWidgetLoadsAndShowsOnEachRequestAndReportsItOnce()
     {
         Make<GameData>("GameData");
         CTCanvas lCanvas = Make<CTCanvas>("CTCanvas");
@@ -159,15 +159,11 @@ public class RacePopupTests : GameTest
         Frames(1);
         int lSlots = Slots;
         lCanvas.Show("slot", lResults.Add);
-        Frames(3);
-        Assert.Equal((0, lSlots), (lResults.Count, Slots));
-        CTService.preloadInterstitialWithSlotId("slot");
         Frames(1);
+        Assert.Equal(("True", lSlots), (string.Join(",", lResults), Slots));
         CTService.showInterstitial();
-        Assert.Equal(("True", lSlots - 1), (string.Join(",", lResults), Slots));
 
-        lCanvas.Show("slot", lResults.Add);
-        CTService.preloadInterstitialWithSlotId("");
+        lCanvas.Show("", lResults.Add);
         CTService.preloadInterstitialWithSlotId("");
         CTService.preloadInterstitialWithSlotId("slot");
         Frames(2);
