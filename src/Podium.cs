@@ -499,8 +499,9 @@ public class Podium : MonoBehaviour
     }
 
     /// <summary>
-    /// Advances one star per call. An unlit star recurses straight to the next, and a lit one
-    /// resumes through TimeoutShootingStar, so the chain ends with a single OnStarShootingDone.
+    /// Advances one star per call. An unlit star (or any star once the counter is full) recurses
+    /// straight to the next, and a lit one resumes through TimeoutShootingStar, so the chain ends
+    /// with a single OnStarShootingDone.
     /// </summary>
     public void ShootStars(GameObject aStarCounter)
     {
@@ -528,10 +529,11 @@ public class Podium : MonoBehaviour
 
     void ShootOneStar(GameObject aStarCounter, float aStartX, float aStartY)
     {
-        // When the counter is full this returns without tweening, so TimeoutShootingStar never
-        // fires, the chain stops and OnStarShootingDone is not sent.
+        // When the counter is full this skips the flight and goes on to the next star, so the
+        // chain still ends with OnStarShootingDone.
         if (aStarCounter.GetComponent<StarCounter>().GetCount() >= K_MAXIMUM_STAR_POTENTIAL)  // Star counter is already full, dont display anything new
         {
+            ShootStars(aStarCounter);
             return;
         }
         

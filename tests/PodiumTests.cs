@@ -114,6 +114,9 @@ public class PodiumTests : GameTest
             Run(mines, 4, clean, ritsuki, fumiki, ghost, champion, crashdummy) });
         Assert.Contains("(stadium) {raceNumber=2, raceStarsThisTime=3, raceStarRating=4, episodeStar%SoFar=40}", _log.ToString());
         Assert.DoesNotContain("Perfect Race (stadium)", _log.ToString());
+        Show(stadium, 2, nodummy, ghost, ritsuki, fumiki);
+        Find<StarCounter>("StarCounter").Add(9);
+        Assert.Equal("score next", End());
     }
 
     [Fact]
