@@ -209,6 +209,11 @@ public class GameData : MonoBehaviour
         _staminaChangeListeners.Add(aListener);
     }
 
+    public void RemoveStaminaChangeListener(Action aListener)
+    {
+        _staminaChangeListeners.Remove(aListener);
+    }
+
     #endregion
 
     /// <summary>

@@ -43,6 +43,12 @@ public class RacePopup : MonoBehaviour
 		gameData = GameObject.Find("GameData").GetComponent<GameData>();
 	}
 
+	// Show adds the stamina listener again, so it is removed whenever the popup is hidden or unloaded.
+	private void OnDisable()
+	{
+		gameData.RemoveStaminaChangeListener(SetButton);
+	}
+
 	private IEnumerator MeterBlinker()
 	{
     	while (true) {
