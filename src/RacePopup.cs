@@ -206,11 +206,11 @@ public class RacePopup : MonoBehaviour
 			playButton.sprite = gameData.CurrentLocalization.PlayButtonWord;
 			playButton.gameObject.SetActive(true);
 			movieButton.SetActive(false);
-			popupDescription.text = string.Format(gameData.CurrentLocalization.RacePopupDescription, 5);
+			popupDescription.text = string.Format(gameData.CurrentLocalization.RacePopupDescription, GameData.K_MAX_STAMINA);
 		} else {
 			playButton.gameObject.SetActive(false);
 			movieButton.SetActive(true);
-			popupDescription.text = string.Format(gameData.CurrentLocalization.RacePopupDescriptionLocked, 5);
+			popupDescription.text = string.Format(gameData.CurrentLocalization.RacePopupDescriptionLocked, GameData.K_MAX_STAMINA);
 		}
 	}
 
