@@ -229,7 +229,7 @@ public class Podium : MonoBehaviour
         
         // Centres the row on the marker using the first racer's width for every slot. Example: 2
         // racers 100 wide, marker x 0 → first x = -0.5*150 = -75, second at 75.
-        float aFirstRacerX = _noPodiumGoodGuysPositionMarker.gameObject.transform.position.x - ((float)(_noPodiumGoodGuys.Count-1) / 2F) * (_noPodiumGoodGuys[0].GetComponent<Renderer>().bounds.size.x + K_GOODGUYS_SPACING);
+        float aFirstRacerX = _noPodiumGoodGuysPositionMarker.gameObject.transform.position.x - ((_noPodiumGoodGuys.Count-1) / 2F) * (_noPodiumGoodGuys[0].GetComponent<Renderer>().bounds.size.x + K_GOODGUYS_SPACING);
         for (int i = 0; i < _noPodiumGoodGuys.Count; i++)
         {
             // Position racer
