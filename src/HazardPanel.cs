@@ -24,7 +24,7 @@ public class HazardPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     public void Initialize(HazardButtonData[] aButtonsData ,float aTopY) {
 		// The extra hazard is popped once here, so it grants one extra usage only to the first
 		// panel initialized after it was set.
-		TrackNodesEnum lExtraParameterHazard = GameObject.Find("GameData").GetComponent<GameData>().PopExtraHazard();
+		TrackNodesEnum lExtraHazard = GameObject.Find("GameData").GetComponent<GameData>().PopExtraHazard();
         _selectedButton = null;
         _selectedButtonScript = null;
 		
@@ -34,8 +34,8 @@ public class HazardPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         // so y = 400.
         lTopY = Camera.main.WorldToViewportPoint(new Vector3(0f,lTopY,0f)).y;
         lTopY = lTopY * GameObject.Find("Canvas").GetComponent<RectTransform>().rect.height;
-        float lSreens = lTopY / 2.0f;
-        GetComponent<RectTransform>().anchoredPosition = new Vector2(GetComponent<RectTransform>().anchoredPosition.x , lSreens);	
+        float lPanelY = lTopY / 2.0f;
+        GetComponent<RectTransform>().anchoredPosition = new Vector2(GetComponent<RectTransform>().anchoredPosition.x , lPanelY);	
 		
         // Names are cached in a parallel array so AddButton can find sprites by name with
         // Array.IndexOf.
@@ -47,7 +47,7 @@ public class HazardPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 
 
         for (uint i = 0; i < aButtonsData.Length; i++) {
-			if(aButtonsData[i].Type == lExtraParameterHazard)
+			if(aButtonsData[i].Type == lExtraHazard)
             {
 				// This changes the caller's array element in place, so the bonus usage persists in
 				// aButtonsData.

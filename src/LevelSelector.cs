@@ -49,18 +49,18 @@ public class LevelSelector : MonoBehaviour {
 			GameObject lBackButtonObject =  GameObject.Find("BackButton");
 			// Compares the grid's left edge with the back button's right edge in screen units,
 			// scaling the rect half-widths by the canvas scale factor.
-			float lContournerLevelSelectorLeft = gameObject.transform.position.x - (GetComponent<RectTransform>().rect.width / 2) * lCanvas.scaleFactor;
-			float lContournerBackButtonRight = lBackButtonObject.transform.position.x + (lBackButtonObject.GetComponent<RectTransform>().rect.width / 2) * lCanvas.scaleFactor;
+			float lLevelSelectorLeft = gameObject.transform.position.x - (GetComponent<RectTransform>().rect.width / 2) * lCanvas.scaleFactor;
+			float lBackButtonRight = lBackButtonObject.transform.position.x + (lBackButtonObject.GetComponent<RectTransform>().rect.width / 2) * lCanvas.scaleFactor;
 				
-			if (lContournerLevelSelectorLeft < lContournerBackButtonRight) {
+			if (lLevelSelectorLeft < lBackButtonRight) {
 				// Fixed world height for the grid top, turned into a canvas offset from the center
 				// the same way HazardPanel places itself.
-				float lContournerLevelSelectorTop = 172 + 432;
-				lContournerLevelSelectorTop = Camera.main.WorldToViewportPoint(new Vector3(0f,lContournerLevelSelectorTop,0f)).y;
-				float lSreens = lContournerLevelSelectorTop / 2.0f;
-				lSreens = -lCanvas.GetComponent<RectTransform>().rect.height/2 + lSreens*lCanvas.GetComponent<RectTransform>().rect.height;
+				float lLevelSelectorTop = 172 + 432;
+				lLevelSelectorTop = Camera.main.WorldToViewportPoint(new Vector3(0f,lLevelSelectorTop,0f)).y;
+				float lLevelSelectorY = lLevelSelectorTop / 2.0f;
+				lLevelSelectorY = -lCanvas.GetComponent<RectTransform>().rect.height/2 + lLevelSelectorY*lCanvas.GetComponent<RectTransform>().rect.height;
 					
-				GetComponent<RectTransform>().anchoredPosition = new Vector2(GetComponent<RectTransform>().anchoredPosition.x,lSreens);		
+				GetComponent<RectTransform>().anchoredPosition = new Vector2(GetComponent<RectTransform>().anchoredPosition.x,lLevelSelectorY);		
 					
 			}	
 		}
@@ -107,17 +107,17 @@ public class LevelSelector : MonoBehaviour {
                 
 	
 				// Sprite index per world, offset by 3; turbo levels use sprites 2 and 1 instead.
-				int lNumberToUse = (int)aWorldName + 3;
-				int lNumberUnlocked = 0;
+				int lUnlockedSpriteIndex = (int)aWorldName + 3;
+				int lLockedSpriteIndex = 0;
 				if (_levels[i].GetStyle() == LevelStylesEnum.turbo) {
-					lNumberToUse = 2;
-					lNumberUnlocked = 1;						
+					lUnlockedSpriteIndex = 2;
+					lLockedSpriteIndex = 1;						
 				}
                 if (!lLockAtNextAvailable) {
-					lLevelButtonScript.Initialize(lLevelNumber.ToString(), lPoints, totalStarsCounter.GetValue(), _levels[i], LevelButtonSprites[lNumberToUse], LevelButtonSprites[lNumberUnlocked]);						
+					lLevelButtonScript.Initialize(lLevelNumber.ToString(), lPoints, totalStarsCounter.GetValue(), _levels[i], LevelButtonSprites[lUnlockedSpriteIndex], LevelButtonSprites[lLockedSpriteIndex]);						
                 } else {
                     // -1 for both star values tells LevelButton to show the button as HIDDEN.
-                    lLevelButtonScript.Initialize(lLevelNumber.ToString(), -1, -1, _levels[i], LevelButtonSprites[lNumberToUse],LevelButtonSprites[lNumberUnlocked]);
+                    lLevelButtonScript.Initialize(lLevelNumber.ToString(), -1, -1, _levels[i], LevelButtonSprites[lUnlockedSpriteIndex],LevelButtonSprites[lLockedSpriteIndex]);
                 }
 
                 lLevelNumber++;
