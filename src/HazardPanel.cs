@@ -28,11 +28,10 @@ public class HazardPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
         _selectedButton = null;
         _selectedButtonScript = null;
 		
-        float lTopY = aTopY;
         // aTopY is in world units; it becomes a 0..1 viewport fraction, then canvas pixels, and
         // the panel sits at half that height. E.g. viewport 0.8 on a 1000-high canvas gives 800,
         // so y = 400.
-        lTopY = Camera.main.WorldToViewportPoint(new Vector3(0f,lTopY,0f)).y;
+        float lTopY = Camera.main.WorldToViewportPoint(new Vector3(0f,aTopY,0f)).y;
         lTopY = lTopY * GameObject.Find("Canvas").GetComponent<RectTransform>().rect.height;
         float lPanelY = lTopY / 2.0f;
         GetComponent<RectTransform>().anchoredPosition = new Vector2(GetComponent<RectTransform>().anchoredPosition.x , lPanelY);	
