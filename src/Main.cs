@@ -280,7 +280,7 @@ public class Main : MonoBehaviour
         }
     }
 
-    // called from GameManager
+    // called from World
     public void OnRaceEnding()
     {
         // save current racers order
@@ -390,12 +390,12 @@ public class Main : MonoBehaviour
         // check for perfect race
         if (_worldPodiumScript.GetStars() == _selectedLevel.GetStarPotential())
         {
-            string event2Name = "Perfect Race (" + world + ")";
+            string perfectRaceEventName = "Perfect Race (" + world + ")";
             analyticsDictionary = new Dictionary<string, object>
             {
                 { "raceNumber", _selectedLevel.GetNumber() }
             };
-            UnityEngine.Analytics.Analytics.CustomEvent(event2Name, analyticsDictionary);
+            UnityEngine.Analytics.Analytics.CustomEvent(perfectRaceEventName, analyticsDictionary);
         }
 
         // check for new world unlocking (PODIUM CTA)
