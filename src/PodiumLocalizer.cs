@@ -95,10 +95,10 @@ public class PodiumLocalizer : MonoBehaviour
             NewEpisodePopupDescription.fontSize = _localization.NewEpisodePopupUnlockedDescriptionFontSize;
             // Only the first digit is kept, so a world number of 10 or more would show as 1.
             char worldNumber = (((int)aWorld + 1).ToString())[0];
-            string temp = System.Text.RegularExpressions.Regex.Unescape(_localization.NewEpisodePopupUnlockedDescription);
+            string unlockedDescription = System.Text.RegularExpressions.Regex.Unescape(_localization.NewEpisodePopupUnlockedDescription);
             // Every capital X in the unlocked text is replaced, so translations must use X only as
             // the number placeholder.
-            NewEpisodePopupDescription.text = temp.Replace('X', worldNumber);
+            NewEpisodePopupDescription.text = unlockedDescription.Replace('X', worldNumber);
         }
     }
 }

@@ -154,13 +154,13 @@ public class PowerUpLottery : MonoBehaviour
             int rand = Random.Range(0, totalWeight);
             Debug.Log(rand + "/" + totalWeight);
 
-            int tempWeight = 0;
+            int cumulativeWeight = 0;
             wantedPowerUp = 0;
             while (wantedPowerUp < nbPowerUps)
             {
-                tempWeight += powerUpsWeights[wantedPowerUp];
+                cumulativeWeight += powerUpsWeights[wantedPowerUp];
 
-                if (tempWeight > rand)
+                if (cumulativeWeight > rand)
                 {
                     //Found value
                     break;

@@ -72,9 +72,9 @@ public class RacePopup : MonoBehaviour
 		StartCoroutine(gameData.CheckInternetConnection(CheckInternetPlayPowerUpCB, 2f));
 	}
 
-	private void CheckInternetPlayPowerUpCB(bool aAsInternet)
+	private void CheckInternetPlayPowerUpCB(bool aHasInternet)
 	{
-		if (aAsInternet){
+		if (aHasInternet){
 
 			// Only one widget at a time. The video callbacks clear it so a later video can create
 			// a new one.
@@ -132,9 +132,9 @@ public class RacePopup : MonoBehaviour
 		}
 	}
 
-	private void CheckInternetStaminaCB(bool aAsInternet)
+	private void CheckInternetStaminaCB(bool aHasInternet)
 	{
-		if (aAsInternet){
+		if (aHasInternet){
 
 			if (adWidget == null){
 				adWidget = Instantiate(adWidgetPrefab);
